@@ -23,7 +23,7 @@ namespace welvaNor
         static readonly ConcurrentQueue<int> readQueue = new ConcurrentQueue<int>();
         static Thread? pumpThread = null;
 
-        public static bool Open(string portName, int baud, int timeOut, bool disable)
+        public static bool Open(string portName, int baud, int timeOut, bool disable = false)
         {
             Deb.Outs("Closing any existing serial connection");
             Shutdown();

@@ -186,7 +186,7 @@ namespace welvaNor {
             Title = title;
             Construct();
         }
-        public Setting(string title, int address, int min, int max, int decimals, bool word) {
+        public Setting(string title, int address, int min, int max, int decimals = 0, bool word = false) {
             Word = word;
             Address = address;
             SType = min < 0 ? SettingType.SNumber : SettingType.Number;
@@ -278,7 +278,7 @@ namespace welvaNor {
                     Width = 200
                 };
                 // This control supplies the VHF threshold used by IsVHF.
-                if (Title.Equals("TX Filter Trans")) {
+                if (Title.Equals("TX Filter Trans (MHz)")) {
                     txTrans = (NumericUpDown)uiElement;
                 }
                 // Handlers are attached only after the initial load, so reading the image does not

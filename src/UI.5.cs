@@ -2,7 +2,6 @@ using Plugin.BLE;
 using System.ComponentModel;
 using System.IO.Ports;
 using System.Security.Cryptography;
-using static System.Runtime.InteropServices.JavaScript.JSType;
 using Button = System.Windows.Forms.Button;
 using Color = System.Drawing.Color;
 using ComboBox = System.Windows.Forms.ComboBox;

@@ -16,7 +16,6 @@ using ComboBox = System.Windows.Forms.ComboBox;
 using ListViewItem = System.Windows.Forms.ListViewItem;
 
 
-using System.Runtime.Intrinsics.X86;
 using System.Diagnostics;
 
 using Button = System.Windows.Forms.Button;
@@ -26,7 +25,6 @@ using Plugin.BLE.Abstractions.Contracts;
 
 using Plugin.BLE;
 using Plugin.BLE.Abstractions.Exceptions;
-using System.Runtime.InteropServices.JavaScript;
 using System.Security.Cryptography.X509Certificates;
 
 using System.Windows.Forms.Design;

@@ -1,0 +1,56 @@
+// BCL members that net48 lacks and the Polyfill package does not give.
+namespace System.Runtime.CompilerServices
+{
+    internal static class RuntimeHelpers
+    {
+        /// <summary>
+        /// Array slicing (array[a..b]) on net48.
+        /// </summary>
+        public static T[] GetSubArray<T>(T[] array, Range range)
+        {
+            var (offset, length) = range.GetOffsetAndLength(array.Length);
+            T[] result = new T[length];
+            Array.Copy(array, offset, result, 0, length);
+            return result;
+        }
+    }
+}
+
+namespace System
+{
+    internal static class ArrayFillCompat
+    {
+        extension(Array)
+        {
+            public static void Fill<T>(T[] array, T value, int startIndex, int count)
+            {
+                for (int i = startIndex; i < startIndex + count; i++)
+                {
+                    array[i] = value;
+                }
+            }
+        }
+    }
+
+    internal static class EnumTryParseCompat
+    {
+        extension(Enum)
+        {
+            public static bool TryParse(Type enumType, string? value, out object? result) => TryParse(enumType, value, false, out result);
+
+            public static bool TryParse(Type enumType, string? value, bool ignoreCase, out object? result)
+            {
+                try
+                {
+                    result = Enum.Parse(enumType, value, ignoreCase);
+                    return true;
+                }
+                catch (Exception e) when (e is ArgumentException || e is OverflowException)
+                {
+                    result = null;
+                    return false;
+                }
+            }
+        }
+    }
+}
