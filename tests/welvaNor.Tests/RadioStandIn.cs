@@ -8,7 +8,11 @@ namespace welvaNor.Tests;
 /// </summary>
 public sealed class RadioStandIn : IDisposable
 {
-    public const string Port = "/dev/ttyUSB8";
+    /// <summary>
+    /// The serial port of the stand-in; WELVANOR_TEST_PORT gives another one, so that two test runs
+    /// on one machine keep apart.
+    /// </summary>
+    public static string Port { get; } = Environment.GetEnvironmentVariable("WELVANOR_TEST_PORT") ?? "/dev/ttyUSB8";
 
     readonly Process socat;
     readonly Process radio;
