@@ -74,9 +74,9 @@ namespace welvaNor
         public static void SetLabel(int i, string s)
         {
             int pos = (i * 12) + 5;
-            // Pads with NULs to 7 bytes. Longer labels are assumed to be cut by CopyToSA, and
-            // non-ASCII characters become '?'.
-            Encoding.ASCII.GetBytes(s.PadRight(7, '\0')).CopyToSA(Data, pos);
+            // Pads with NULs and cuts to 7 bytes, since CopyToSA copies the whole array and a
+            // longer label would overwrite the next record's digits. Non-ASCII characters become '?'.
+            Encoding.ASCII.GetBytes(s.PadRight(7, '\0').Substring(0, 7)).CopyToSA(Data, pos);
         }
 
         public static string GetLabel(int i)

@@ -135,9 +135,9 @@ namespace welvaNor {
             string csv = "SettingNumber,Title,Type,Value\r\n";
             int num = 0;
             foreach (var setting in allSettings.Values) {
-                // Titles and text values are written without quoting, so a comma in either moves
-                // later fields into extra columns.
-                csv += $"{num++},{setting.Title},{setting.SType},";
+                // Titles are quoted, since some hold a comma. Text values are written without
+                // quoting, so a comma in one moves later fields into extra columns.
+                csv += $"{num++},\"{setting.Title}\",{setting.SType},";
                 switch (setting.SType) {
                 case SettingType.Options:
                     csv += $"{((ComboBox)setting.uiElement!).SelectedItem}";

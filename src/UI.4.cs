@@ -185,10 +185,12 @@ namespace welvaNor
 				}
 			}
 
-			// Grid to memory first, then memory back to grid, so the grid shows the values as
+			// Grid to memory first, then memory back to grid, so the grids show the values as
 			// stored.
 			Presets.RefreshToData();
 			Presets.RefreshFromData();
+			DTMF.VerifyGrid();
+			DTMF.UpdateGrid();
 		}
 
 		void ProcessBandImport(Dictionary<int, CsvData> bands)
