@@ -7,7 +7,7 @@ namespace welvaNor
         /// (10 Hz units), u8 max power (0 = Ignore), u8 bits (0 TX allowed, 1-3 modulation item,
         /// 4-6 bandwidth item, 7 wrap).
         /// </summary>
-        static readonly SubArray bandPlanData = new(EEPROM, 0x1A00, 2 + 20 * 10);
+        static SubArray BandPlanData => new(EEPROM, 0x1A00, 2 + 20 * 10);
 
         void ParsePlanData()
         {
@@ -16,9 +16,9 @@ namespace welvaNor
             for (int row = 0; row < 20; row++)
             {
                 int pos = 2 + row * 10;
-                byte bits = bandPlanData[pos + 9];
+                byte bits = BandPlanData[pos + 9];
                 // Erased or out-of-range frequencies and item indexes come in as 0.
-                SetBandPlanRow(row, PlanFrequency(pos), PlanFrequency(pos + 4), bits & 1, (bits >> 1) & 7, (bits >> 4) & 7, bits >> 7, bandPlanData[pos + 8], null);
+                SetBandPlanRow(row, PlanFrequency(pos), PlanFrequency(pos + 4), bits & 1, (bits >> 1) & 7, (bits >> 4) & 7, bits >> 7, BandPlanData[pos + 8], null);
                 BandComment(row, null);
             }
             enableCellChange = true;
@@ -26,20 +26,20 @@ namespace welvaNor
 
         int PlanFrequency(int pos)
         {
-            uint f = Converter.ToUInt32(EEPROM, bandPlanData.Start + pos);
+            uint f = Converter.ToUInt32(EEPROM, BandPlanData.Start + pos);
             return f > 130000000 ? 0 : (int)f;
         }
 
         void CommitPlan()
         {
-            Converter.GetBytes((ushort)0xA46D).CopyToSA(bandPlanData, 0);
+            Converter.GetBytes((ushort)0xA46D).CopyToSA(BandPlanData, 0);
             for (int row = 0; row < 20; row++)
             {
                 int pos = 2 + row * 10;
-                Converter.GetBytes(PlanTag(row, 1)).CopyToSA(bandPlanData, pos);
-                Converter.GetBytes(PlanTag(row, 2)).CopyToSA(bandPlanData, pos + 4);
-                bandPlanData[pos + 8] = (byte)PlanTag(row, 7).Clamp(0, 255);
-                bandPlanData[pos + 9] = (byte)((PlanTag(row, 3) & 1) | (PlanTag(row, 4).Clamp(0, 7) << 1) | (PlanTag(row, 5).Clamp(0, 7) << 4) | ((PlanTag(row, 6) & 1) << 7));
+                Converter.GetBytes(PlanTag(row, 1)).CopyToSA(BandPlanData, pos);
+                Converter.GetBytes(PlanTag(row, 2)).CopyToSA(BandPlanData, pos + 4);
+                BandPlanData[pos + 8] = (byte)PlanTag(row, 7).Clamp(0, 255);
+                BandPlanData[pos + 9] = (byte)((PlanTag(row, 3) & 1) | (PlanTag(row, 4).Clamp(0, 7) << 1) | (PlanTag(row, 5).Clamp(0, 7) << 4) | ((PlanTag(row, 6) & 1) << 7));
             }
         }
 
