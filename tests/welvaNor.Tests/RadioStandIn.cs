@@ -84,15 +84,13 @@ public sealed class RadioStandIn : IDisposable
 
     public void Dispose()
     {
+        // SIGTERM lets socat remove its links, as the port goes away when a radio is unplugged.
         foreach (Process p in new[] { radio, socat })
         {
-            try
+            if (!p.HasExited)
             {
-                p.Kill();
+                Process.Start("kill", p.Id.ToString())!.WaitForExit();
                 p.WaitForExit(2000);
-            }
-            catch (InvalidOperationException)
-            {
             }
         }
         Directory.Delete(dir, true);
