@@ -58,4 +58,23 @@ public class StartTests
             Ui(window.Close);
         }
     }
+
+    [Fact]
+    public void HiddenV25SwitchSetsTheByteOrderTheImageIsJudgedBy()
+    {
+        UI ui = App();
+        CheckBox v25 = Get<CheckBox>(ui, "V25Switch");
+        try
+        {
+            Ui(() => v25.Checked = false);
+            Assert.Equal(Endianness.Big, Converter.Endian);
+            Call(ui, "LoadChannelFile", Path.Combine(Folder, "default25.nfw"), CodePlugLoadAction.All);
+            Assert.Equal("EEPROM Image : Wrong Version", Ui(() => Get<Label>(ui, "Status").Text));
+        }
+        finally
+        {
+            Ui(() => v25.Checked = true);
+        }
+        Assert.Equal(Endianness.Little, Converter.Endian);
+    }
 }
