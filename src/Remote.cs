@@ -17,9 +17,19 @@ public static class Remote
     /// </summary>
     static int sigBarVPos = 200;
 
-    public static Font[] Fonts { get; set; } = null!;
+    public static Font[] Fonts { get; set; } = [];
     public static int[] Xoff { get; set; } = null!;
     public static int[] Yoff { get; set; } = null!;
+
+    /// <summary>
+    /// The fonts and offsets come from the settings before the first session or sample drawing.
+    /// </summary>
+    static Remote()
+    {
+        InitFonts();
+        InitXoff();
+        InitYoff();
+    }
 
     // Build-in character fonts
 
@@ -424,8 +434,7 @@ public static class Remote
 
     public static void InitFonts()
     {
-        // The old fonts are disposed before being replaced. Fonts must already be set on the first
-        // call, or the foreach throws.
+        // The old fonts are disposed before being replaced.
         foreach (Font f in Fonts)
             using (f) { }
 
