@@ -416,10 +416,10 @@ public static class Remote
 
     static Action<string> SetStatus = null!;
 
-    static readonly Color ledOff = Color.FromArgb(0x00, 0x2b, 0x2b, 0x2b);
-    static readonly Color ledGreen = Color.FromArgb(0x00, 0x00, 0xff, 0x00);
-    static readonly Color ledRed = Color.FromArgb(0x00, 0xff, 0x00, 0x00);
-    static readonly Color ledYellow = Color.FromArgb(0x00, 0xff, 0xff, 0x00);
+    static readonly Color ledOff = Color.FromArgb(0xFF, 0x2b, 0x2b, 0x2b);
+    static readonly Color ledGreen = Color.FromArgb(0xFF, 0x00, 0xff, 0x00);
+    static readonly Color ledRed = Color.FromArgb(0xFF, 0xff, 0x00, 0x00);
+    static readonly Color ledYellow = Color.FromArgb(0xFF, 0xff, 0xff, 0x00);
 
     static Label ledLeft = null!;
     static Label ledRight = null!;

@@ -62,7 +62,7 @@ namespace welvaNor
             number.Value = Math.Max(number.Minimum, Math.Min(number.Maximum, Convert.ToDecimal(property.GetValue(Settings.Default))));
             number.ValueChanged += (s, e) => Apply(() => property.SetValue(Settings.Default, Convert.ChangeType(number.Value, property.PropertyType)), init);
             FlowLayoutPanel pair = new() { AutoSize = true, Margin = new Padding(2) };
-            pair.Controls.Add(new Label { Text = text, Width = 90, Anchor = AnchorStyles.Left, TextAlign = ContentAlignment.MiddleLeft });
+            pair.Controls.Add(new Label { Text = text, AutoSize = true, Anchor = AnchorStyles.Left });
             pair.Controls.Add(number);
             panel.Controls.Add(pair);
         }

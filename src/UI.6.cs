@@ -173,7 +173,7 @@ namespace welvaNor
             EditFontMenu.Text = "Edit Font";
             EditFontMenu.Click += EditFontMenu_Click;
             LED_Left.Anchor = AnchorStyles.None;
-            LED_Left.AutoSize = true;
+            LED_Left.AutoSize = false;
             LED_Left.BackColor = Color.FromArgb(30, 30, 30);
             LED_Left.BorderStyle = BorderStyle.Fixed3D;
             LED_Left.Location = new Point(158, 4);
@@ -183,7 +183,7 @@ namespace welvaNor
             LED_Left.TabIndex = 2;
             LED_Left.Text = "        ";
             LED_Right.Anchor = AnchorStyles.None;
-            LED_Right.AutoSize = true;
+            LED_Right.AutoSize = false;
             LED_Right.BackColor = Color.FromArgb(30, 30, 30);
             LED_Right.BorderStyle = BorderStyle.Fixed3D;
             LED_Right.Location = new Point(518, 4);
