@@ -518,9 +518,9 @@ public partial class UI : Form
     private void PresetNoaa_Menu_Click(object? sender, EventArgs e)
     {
         if (ChannelGrid.SelectedRows.Count == 0) return;
-        // Unlike paste, copy and delete, the presets are written at row index * 32 without the
-        // two-slot skip, so they land 64 bytes earlier than the selected row's own block.
-        int index = ChannelGrid.SelectedRows[0].Index * 32;
+        // Like paste, copy and delete, the presets are written from the selected row's own block,
+        // past the two host slots.
+        int index = (ChannelGrid.SelectedRows[0].Index + 2) * 32;
         for (int i = 0; i < FwChannel.PresetNoaa.Length && index < FwChannel.Data.Length; ++i, ++index)
         {
             FwChannel.Data[index] = FwChannel.PresetNoaa[i];
@@ -531,7 +531,7 @@ public partial class UI : Form
     private void PresetPMR446_Menu_Click(object? sender, EventArgs e)
     {
         if (ChannelGrid.SelectedRows.Count == 0) return;
-        int index = ChannelGrid.SelectedRows[0].Index * 32;
+        int index = (ChannelGrid.SelectedRows[0].Index + 2) * 32;
         for (int i = 0; i < FwChannel.PresetPMR446.Length && index < FwChannel.Data.Length; ++i, ++index)
         {
             FwChannel.Data[index] = FwChannel.PresetPMR446[i];
@@ -542,7 +542,7 @@ public partial class UI : Form
     private void GMRSPreset_Menu_Click(object? sender, EventArgs e)
     {
         if (ChannelGrid.SelectedRows.Count == 0) return;
-        int index = ChannelGrid.SelectedRows[0].Index * 32;
+        int index = (ChannelGrid.SelectedRows[0].Index + 2) * 32;
         for (int i = 0; i < FwChannel.PresetGMRS.Length && index < FwChannel.Data.Length; ++i, ++index)
         {
             FwChannel.Data[index] = FwChannel.PresetGMRS[i];
