@@ -448,6 +448,7 @@ public partial class UI : Form
             if (ActiveControl is not null)
                 Defocusser.TabIndex = ActiveControl.TabIndex;
             Defocusser.Focus();
+            ChannelGrid.AutoResizeColumns();    // Mono sizes AllCells columns again only after a user edit
             ChannelGrid.Refresh();
             preventRecursion = false;
         }));

@@ -20,13 +20,14 @@ public class ChannelTests
 
     /// <summary>
     /// Edits a cell as a user does: makes it current, sets its value, then raises what the grid
-    /// raises (a text cell ends its edit; a check or list cell changes at once).
+    /// raises (a text cell ends its edit; a check or list cell changes at once, or, as Mono
+    /// raises it, when the user leaves the cell).
     /// </summary>
-    static void Edit(UI ui, int col, int row, object value)
+    static void Edit(UI ui, int col, int row, object value, bool leave = false)
     {
         DataGridView g = Grid(ui);
         Ui(() => { g.CurrentCell = g[col, row]; g[col, row].Value = value; });
-        if (value is string && col is > 1 and < 10)
+        if (leave || value is string && col is > 1 and < 10)
             Call(ui, "ChannelGrid_CellEndEdit", g, new DataGridViewCellEventArgs(col, row));
         else
             Call(ui, "ChannelGrid_CurrentCellDirtyStateChanged", g, EventArgs.Empty);
@@ -69,8 +70,8 @@ public class ChannelTests
         Edit(ui, 10, 7, "Narrow");
         Edit(ui, 11, 7, "USB");
         Edit(ui, 12, 7, true);
-        Edit(ui, 13, 7, true);
-        Edit(ui, 14, 7, "EOT");
+        Edit(ui, 13, 7, true, leave: true);
+        Edit(ui, 14, 7, "EOT", leave: true);
 
         Assert.Equal("104EA902" + "104EA902", Hex(Slot(4), 0, 8));
         byte[] s = Slot(7);
