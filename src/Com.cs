@@ -291,8 +291,7 @@ namespace welvaNor
             {
                 return true;
             }
-            // The message has no $, so {block} is printed literally.
-            Deb.Outs("No writeBlock ACK {block}");
+            Deb.Outs($"No writeBlock ACK {blockNum}");
             return false;
         }
 

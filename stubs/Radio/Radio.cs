@@ -2,7 +2,10 @@
 // (see DESIGN.md) on the radio end of a pseudo-terminal pair, and the same link on a loopback TCP
 // port for the Bluetooth stand-in. With --boot it is the bootloader that takes a firmware image.
 //
-//   mono Radio.exe PTY [--memory FILE] [--tcp PORT] [--boot] [--firmware-out FILE]
+//   mono Radio.exe PTY [--memory FILE] [--tcp PORT] [--boot] [--firmware-out FILE] [--fault BLOCK]
+//
+// --fault BLOCK makes the link fail on that block, for the program's error paths: a read of it is
+// answered with a wrong sum, a write of it is neither kept nor acknowledged.
 using System.Net;
 using System.Net.Sockets;
 using System.IO.Hashing;
@@ -18,6 +21,7 @@ public static class Radio
 
     static string? memoryFile;
     static string? firmwareFile;
+    static int faultBlock = -1;
 
     public static void Main(string[] args)
     {
@@ -32,6 +36,7 @@ public static class Radio
                 case "--tcp": tcpPort = int.Parse(args[++i]); break;
                 case "--boot": boot = true; break;
                 case "--firmware-out": firmwareFile = args[++i]; break;
+                case "--fault": faultBlock = int.Parse(args[++i]); break;
                 default: pty = args[i]; break;
             }
         }
@@ -141,6 +146,10 @@ public static class Radio
         {
             answer[33] += answer[i];
         }
+        if (block == faultBlock)
+        {
+            answer[33]++;
+        }
         link.Send(answer);
     }
 
@@ -159,6 +168,11 @@ public static class Radio
         if (sum != frame[33])
         {
             Console.WriteLine($"Bad sum for block {frame[0]}");
+            return;
+        }
+        if (frame[0] == faultBlock)
+        {
+            Console.WriteLine($"No ACK for block {frame[0]}");
             return;
         }
         lock (Memory)
