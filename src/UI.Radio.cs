@@ -104,6 +104,11 @@ namespace welvaNor
         }
 
         /// <summary>
+        /// The Read or Write button last pressed, which opens PartExchangeMenu on a right-click.
+        /// </summary>
+        Button? partExchangeButton;
+
+        /// <summary>
         /// Reads or writes the clicked part, as the button that opened the menu says. The EEPROM
         /// wipe items have their own handler.
         /// </summary>
@@ -114,7 +119,7 @@ namespace welvaNor
             bool ignores = e.ClickedItem == PartIgnoresMenu;
             if ((settings || tuning || ignores) && Ports.SelectedItem is string portName)
             {
-                bool read = PartExchangeMenu.SourceControl == ReadButton;
+                bool read = partExchangeButton == ReadButton;
                 Busy(true);
                 ProgressB.Value = 0f;
                 await Task.Run(() => RadioExchange(portName, read, settings, tuning, ignores));
@@ -122,6 +127,9 @@ namespace welvaNor
             }
         }
 
-        private void ReadWrite_MouseDown(object? sender, MouseEventArgs e) { }
+        private void ReadWrite_MouseDown(object? sender, MouseEventArgs e)
+        {
+            partExchangeButton = sender as Button;
+        }
     }
 }
