@@ -104,7 +104,8 @@ namespace welvaNor
         }
 
         /// <summary>
-        /// The Read or Write button last pressed, which opens PartExchangeMenu on a right-click.
+        /// The Read or Write button last pressed (ReadWrite_MouseDown), whose right-click opens
+        /// PartExchangeMenu.
         /// </summary>
         Button? partExchangeButton;
 
