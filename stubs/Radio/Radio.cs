@@ -180,7 +180,10 @@ public static class Radio
             Array.Copy(frame, 1, Memory, frame[0] * 32, 32);
             if (memoryFile != null)
             {
-                File.WriteAllBytes(memoryFile, Memory);
+                // Written beside and moved over, so a reader never sees half a file.
+                File.WriteAllBytes(memoryFile + ".new", Memory);
+                File.Delete(memoryFile);
+                File.Move(memoryFile + ".new", memoryFile);
             }
         }
         link.Send(0x31);
