@@ -3,7 +3,7 @@ using static welvaNor.Tests.Harness;
 
 namespace welvaNor.Tests;
 
-public class ActivityTests
+public class ActivityTests : IDisposable
 {
     static readonly EventArgs none = EventArgs.Empty;
 
@@ -20,6 +20,18 @@ public class ActivityTests
         Call(ui, "ActivityClearButton_Click", ui, none);
         Ui(() => Get<TabControl>(ui, "Tabs").SelectedIndex = 7);
         return ui;
+    }
+
+    /// <summary>
+    /// A failed test leaves no scanner running to hold the tabs.
+    /// </summary>
+    public void Dispose()
+    {
+        UI ui = App();
+        if (Ui(() => Get<Button>(ui, "ActivityStopButton").Enabled))
+        {
+            Call(ui, "ActivityStopButton_Click", ui, none);
+        }
     }
 
     [Fact]
