@@ -280,4 +280,44 @@ public class CodeplugTests
         Assert.Equal("Tuning2 CSV imported.", Status(ui));
         Assert.Equal(new byte[] { 250, 4, 33 }, new[] { UI.EEPROM[0x1DE0 + 31], UI.EEPROM[0x1DE0 + 27], UI.EEPROM[0x1E00 + 30] });
     }
+    static string[] Channel(UI ui, int row) => Ui(() => new[] { 2, 3, 4, 5, 6, 7, 9, 10, 11 }.Select(c => $"{Get<DataGridView>(ui, "ChannelGrid")[c, row].Value}").ToArray());
+
+    [Fact]
+    public void TidradioFileImportsChannels()
+    {
+        UI ui = App();
+        byte[] tid = new byte[0x1DB0];
+        // channel 1: 146.52 MHz BCD, TX tone 88.5 (BCD tenths), RX tone D023 inverted, high power, narrow
+        byte[] one = [0x00, 0x20, 0x65, 0x14, 0x00, 0x20, 0x65, 0x14, 0x85, 0x08, 0x23, 0xC0, 0, 0, 0x18];
+        one.CopyTo(tid, 16);
+        // channel 2: 446.00625 MHz, no tones, low power, wide, not in the active bitmap
+        byte[] two = [0x25, 0x06, 0x60, 0x44, 0x25, 0x06, 0x60, 0x44, 0xFF, 0xFF, 0xFF, 0xFF];
+        two.CopyTo(tid, 32);
+        System.Text.Encoding.ASCII.GetBytes("SIMPLEX1PMR1").CopyTo(tid, 0xD30);
+        tid[0x1920] = 1;
+        string file = Tmp(".txt");
+        File.WriteAllBytes(file, tid);
+        WithFile(ui, "ImportButton_Click", file);
+        Assert.Equal(new[] { "SIMPLEX1", "146.52000", "146.52000", "D023I", "88.5", "255", "", "Narrow", "Auto" }, Channel(ui, 0));
+        Assert.Equal(new[] { "PMR1", "446.00625", "446.00625", "Off", "Off", "35", "A", "Wide", "Auto" }, Channel(ui, 1));
+        Assert.False(Get<FwChannel[]>(ui, "channels")[2].Active);
+    }
+
+    [Fact]
+    public void ChirpCsvImportsChannels()
+    {
+        UI ui = App();
+        string file = Tmp(".csv");
+        File.WriteAllText(file, "Location,Name,Frequency,Duplex,Offset,Tone,rToneFreq,cToneFreq,DtcsCode,DtcsPolarity,RxDtcsCode,CrossMode,Mode,TStep,Skip,Power,Comment\r\n" +
+            "1,Rpt,147.000000,+,0.600000,Tone,100.0,88.5,023,NN,023,Tone->Tone,FM,5.00,,5.0W,\r\n" +
+            "2,Split,446.000000,split,145.000000,DTCS,88.5,88.5,023,RN,025,Tone->Tone,NFM,5.00,S,2.5W,BC\r\n" +
+            "3,Off,162.550000,off,0,,88.5,88.5,023,NN,023,Tone->Tone,AM,5.00,,5W,\r\n" +
+            "4,Low,5.000000,,0,,88.5,88.5,023,NN,023,Tone->Tone,FM,5.00,,5W,\r\n");
+        WithFile(ui, "ImportButton_Click", file);
+        Assert.Equal("CHIRP Channel CSV imported.", Status(ui));
+        Assert.Equal(new[] { "Rpt", "147.00000", "147.60000", "Off", "100.0", "255", "A", "Wide", "FM" }, Channel(ui, 0));
+        Assert.Equal(new[] { "Split", "446.00000", "145.00000", "Off", "D023I", "128", "BC", "Narrow", "FM" }, Channel(ui, 1));
+        Assert.Equal(new[] { "Off", "162.55000", "162.55000", "Off", "Off", "0", "A", "Narrow", "AM" }, Channel(ui, 2));
+        Assert.False(Get<FwChannel[]>(ui, "channels")[3].Active);
+    }
 }
