@@ -51,7 +51,14 @@ namespace welvaNor
 				return;
 
 			SetStatus("EEPROM Image Applied");
+			ApplyImage();
+		}
 
+		/// <summary>
+		/// Rebuilds every view from the image.
+		/// </summary>
+		void ApplyImage()
+		{
 			// Suppresses CalChange so the channels are applied once, after all dependent views are
 			// rebuilt.
 			dontApplyChansOnCalChange = true;

@@ -84,16 +84,7 @@ namespace welvaNor
                 {
                     if (CheckVersionEndian())
                     {
-                        // As LoadChannelFile: the channels are applied once, after the other views.
-                        dontApplyChansOnCalChange = true;
-                        ParsePlanData();
-                        Tuning.RecalcCurve();
-                        UpdateSettingValues();
-                        Presets.RefreshFromData();
-                        DTMF.UpdateGrid();
-                        GroupNames.Refresh();
-                        ApplyChannels();
-                        dontApplyChansOnCalChange = false;
+                        ApplyImage();
                     }
                 }
                 else if (tuning)
