@@ -17,9 +17,19 @@ public static class Remote
     /// </summary>
     static int sigBarVPos = 200;
 
-    public static Font[] Fonts { get; set; } = null!;
+    public static Font[] Fonts { get; set; } = [];
     public static int[] Xoff { get; set; } = null!;
     public static int[] Yoff { get; set; } = null!;
+
+    /// <summary>
+    /// The fonts and offsets come from the settings before the first session or sample drawing.
+    /// </summary>
+    static Remote()
+    {
+        InitFonts();
+        InitXoff();
+        InitYoff();
+    }
 
     // Build-in character fonts
 
@@ -406,10 +416,10 @@ public static class Remote
 
     static Action<string> SetStatus = null!;
 
-    static readonly Color ledOff = Color.FromArgb(0x00, 0x2b, 0x2b, 0x2b);
-    static readonly Color ledGreen = Color.FromArgb(0x00, 0x00, 0xff, 0x00);
-    static readonly Color ledRed = Color.FromArgb(0x00, 0xff, 0x00, 0x00);
-    static readonly Color ledYellow = Color.FromArgb(0x00, 0xff, 0xff, 0x00);
+    static readonly Color ledOff = Color.FromArgb(0xFF, 0x2b, 0x2b, 0x2b);
+    static readonly Color ledGreen = Color.FromArgb(0xFF, 0x00, 0xff, 0x00);
+    static readonly Color ledRed = Color.FromArgb(0xFF, 0xff, 0x00, 0x00);
+    static readonly Color ledYellow = Color.FromArgb(0xFF, 0xff, 0xff, 0x00);
 
     static Label ledLeft = null!;
     static Label ledRight = null!;
@@ -424,8 +434,7 @@ public static class Remote
 
     public static void InitFonts()
     {
-        // The old fonts are disposed before being replaced. Fonts must already be set on the first
-        // call, or the foreach throws.
+        // The old fonts are disposed before being replaced.
         foreach (Font f in Fonts)
             using (f) { }
 
