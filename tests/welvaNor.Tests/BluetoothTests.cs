@@ -88,15 +88,13 @@ public class BluetoothTests
         try
         {
             BT bt = ScanAndChoose(ui);
-            ContextMenuStrip menu = Get<ContextMenuStrip>(ui, "BTDeviceRenameMenu");
+            // The rename menu's own opening and closing handlers; showing the menu under Mono
+            // leaves a text box whose finalizer can break the test run's exit.
             ToolStripTextBox box = Get<ToolStripTextBox>(ui, "DeviceNameForRenaming");
-            Ui(() => menu.Show(Get<ComboBox>(ui, "BtDevices"), Point.Empty));
+            Call(ui, "BTDeviceRenameMenu_Opening", ui, new System.ComponentModel.CancelEventArgs());
             Assert.Equal(bt.ToString(), Ui(() => box.Text));
-            Ui(() =>
-            {
-                box.Text = typed;
-                menu.Close();
-            });
+            Ui(() => box.Text = typed);
+            Call(ui, "BTDeviceRenameMenu_Closing", ui, new ToolStripDropDownClosingEventArgs(ToolStripDropDownCloseReason.ItemClicked));
 
             Assert.Equal(shown, bt.ToString());
             Assert.Equal(shown, Ui(() => Get<ComboBox>(ui, "BtDevices").Text));
