@@ -53,15 +53,19 @@ public class BluetoothTests
     public void ReadWriteAndRemoteOverBluetooth()
     {
         UI ui = App();
-        byte[] memory = new byte[8192];
-        new Random(8).NextBytes(memory);
+        byte[] memory = (byte[])UI.EEPROM.Clone();
+        // A scan preset of 144 MHz and the first bytes of the tuning block differ from the image.
+        BitConverter.GetBytes(14400000u).CopyTo(memory, 0x1B00);
+        new byte[] { 1, 2, 3, 4 }.CopyTo(memory, 0x1DE0);
         using RadioStandIn radio = new(memory, "--tcp", BtPort);
         ChoosePort(ui);
         try
         {
             BT bt = ScanAndChoose(ui);
             Assert.Equal("Connected to " + bt, Status(ui));
-            Assert.Equal(memory.Skip(7 * 32).Take(32), ReadBlock7());
+            Call(ui, "ReadWriteButton_Click", Get<Button>(ui, "ReadButton"), EventArgs.Empty);
+            Assert.True(Pump(() => Status(ui) == "Radio Read Complete" && Get<TableLayoutPanel>(ui, "ButtonPanel").Enabled, 30000), Status(ui));
+            Assert.Equal(memory, UI.EEPROM);
 
             Call(ui, "EepromWipeConfirmMenu_Click", ui, EventArgs.Empty);
             Assert.True(Pump(() => Status(ui) == "EEPROM Wipe Complete", 30000), Status(ui));
