@@ -1,11 +1,14 @@
 #!/usr/bin/env bash
 # Starts the radio stand-in behind /dev/ttyUSB9 (and on TCP port 47800 for the Bluetooth
-# stand-in), then the program; the stand-in keeps its memory in radio-memory.bin.
+# stand-in), then the program; the stand-in keeps its memory in radio-memory.bin (at first a copy
+# of default25.nfw).
 set -euo pipefail
 cd "$(dirname "$0")"
 gcc -shared -fPIC -o stubs/ptymodem.so stubs/ptymodem.c -ldl
 dotnet build src -v q -nologo
 dotnet build stubs/Radio -v q -nologo
+# A new stand-in radio starts with the program's plain image.
+[ -f radio-memory.bin ] || cp src/default25.nfw radio-memory.bin
 socat pty,raw,echo=0,link=/dev/ttyUSB9 pty,raw,echo=0,link=/tmp/welvaNor-radio &
 SOCAT=$!
 sleep 0.5
