@@ -6,5 +6,5 @@ cd "$(dirname "$0")"
 gcc -shared -fPIC -o stubs/ptymodem.so stubs/ptymodem.c -ldl
 dotnet build tests/welvaNor.Tests -v q -nologo
 export LD_PRELOAD="$PWD/stubs/ptymodem.so"
-xvfb-run -a mono ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
     tests/welvaNor.Tests/bin/Debug/net48/welvaNor.Tests.dll -noshadow -appdomains denied
