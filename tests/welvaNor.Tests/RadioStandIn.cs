@@ -59,7 +59,24 @@ public sealed class RadioStandIn : IDisposable
     /// <summary>
     /// The memory the stand-in has saved.
     /// </summary>
-    public byte[] Memory => File.ReadAllBytes(MemoryFile);
+    public byte[] Memory
+    {
+        get
+        {
+            // The stand-in replaces the file after each block; a read that meets the swap tries again.
+            for (int tries = 0; ; tries++)
+            {
+                try
+                {
+                    return File.ReadAllBytes(MemoryFile);
+                }
+                catch (IOException) when (tries < 20)
+                {
+                    Thread.Sleep(50);
+                }
+            }
+        }
+    }
 
     /// <summary>
     /// Waits for a line of the stand-in's output that matches; returns it, or null.
