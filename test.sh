@@ -6,5 +6,10 @@ cd "$(dirname "$0")"
 gcc -shared -fPIC -o stubs/ptymodem.so stubs/ptymodem.c -ldl
 dotnet build tests/welvaNor.Tests -v q -nologo
 export LD_PRELOAD="$PWD/stubs/ptymodem.so"
-xvfb-run -a mono "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe \
+# A home of its own: Mono's file dialog would start in a folder remembered from other runs, and
+# refuses every name when that folder is gone.
+RUNNER="${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+HOME="$(mktemp -d)"
+export HOME
+xvfb-run -a mono "$RUNNER" \
     tests/welvaNor.Tests/bin/Debug/net48/welvaNor.Tests.dll -noshadow -appdomains denied
