@@ -129,6 +129,19 @@ public static class Radio
         }
     }
 
+    /// <summary>
+    /// The 8-bit sum of the 32 data bytes from start, as every frame of the link carries it.
+    /// </summary>
+    static byte Sum(byte[] frame, int start)
+    {
+        byte sum = 0;
+        for (int i = start; i < start + 32; i++)
+        {
+            sum += frame[i];
+        }
+        return sum;
+    }
+
     static void ReadBlock(Link link)
     {
         int block = link.Read();
@@ -142,10 +155,7 @@ public static class Radio
         {
             Array.Copy(Memory, block * 32, answer, 1, 32);
         }
-        for (int i = 1; i < 33; i++)
-        {
-            answer[33] += answer[i];
-        }
+        answer[33] = Sum(answer, 1);
         if (block == faultBlock)
         {
             answer[33]++;
@@ -160,12 +170,7 @@ public static class Radio
         {
             return;
         }
-        byte sum = 0;
-        for (int i = 1; i < 33; i++)
-        {
-            sum += frame[i];
-        }
-        if (sum != frame[33])
+        if (Sum(frame, 1) != frame[33])
         {
             Console.WriteLine($"Bad sum for block {frame[0]}");
             return;
@@ -226,11 +231,7 @@ public static class Radio
             {
                 return;
             }
-            byte sum = 0;
-            for (int i = 4; i < 36; i++)
-            {
-                sum += frame[i];
-            }
+            byte sum = Sum(frame, 4);
             int block = (frame[1] << 8) | frame[2];
             if ((frame[0] != 0xA1 && frame[0] != 0xA2) || sum != frame[3] || block * 32 != image.Length)
             {
