@@ -1,21 +1,4 @@
 // BCL members that net48 lacks and the Polyfill package does not give.
-namespace System.Runtime.CompilerServices
-{
-    internal static class RuntimeHelpers
-    {
-        /// <summary>
-        /// Array slicing (array[a..b]) on net48.
-        /// </summary>
-        public static T[] GetSubArray<T>(T[] array, Range range)
-        {
-            var (offset, length) = range.GetOffsetAndLength(array.Length);
-            T[] result = new T[length];
-            Array.Copy(array, offset, result, 0, length);
-            return result;
-        }
-    }
-}
-
 namespace System
 {
     internal static class ArrayFillCompat

@@ -89,7 +89,7 @@ namespace welvaNor
                 }
                 else if (tuning)
                 {
-                    Tuning.RecalcCurve();
+                    ApplyImage();
                 }
             }));
         }

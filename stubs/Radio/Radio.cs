@@ -1,5 +1,5 @@
 // Stand-in for the handheld radio: keeps an 8192-byte memory and answers the program's radio link
-// (see DESIGN.md) on the radio end of a pseudo-terminal pair, and the same link on a loopback TCP
+// (see README.md) on the radio end of a pseudo-terminal pair, and the same link on a loopback TCP
 // port for the Bluetooth stand-in. With --boot it is the bootloader that takes a firmware image.
 //
 //   mono Radio.exe PTY [--memory FILE] [--tcp PORT] [--boot] [--firmware-out FILE] [--fault BLOCK]

@@ -100,13 +100,13 @@ public class ActivityTests : IDisposable
     public void StartWithoutRadioSaysSo()
     {
         UI ui = Open();
-        // The stand-in is stopped: its serial port is gone, though the list still shows it.
-        File.Delete(RadioStandIn.Port);
+        // A serial port that is gone, though the list still shows it.
+        string port = Path.Combine(Path.GetTempPath(), $"welvaNor-gone-{Guid.NewGuid():N}");
         Ui(() =>
         {
             ComboBox ports = Get<ComboBox>(ui, "Ports");
-            ports.Items.Add(RadioStandIn.Port);
-            ports.SelectedItem = RadioStandIn.Port;
+            ports.Items.Add(port);
+            ports.SelectedItem = port;
             Call(ui, "ActivityStartButton_Click", ui, none);
         });
 

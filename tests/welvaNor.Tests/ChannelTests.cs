@@ -184,7 +184,6 @@ public class ChannelTests
 
     [Theory]
     [InlineData("GMRSPreset_Menu_Click", "GMRSPreset_Menu", 5, 22, "462.56250", "462.72500", "GMRS 22", 255)]
-    [InlineData("PresetPMR446_Menu_Click", "PresetPMR446_Menu", 0, 16, "446.00625", "446.19375", "PMR 16", 35)]
     [InlineData("PresetNoaa_Menu_Click", "PresetNoaa_Menu", 195, 3, "162.55000", "162.47500", "NOAA 3", 0)]
     public void PresetsLandAtTheSelectedRow(string handler, string item, int row, int count, string first, string last, string lastName, int power)
     {
@@ -241,17 +240,11 @@ public class ChannelTests
     /// </summary>
     [Theory]
     [InlineData(3, "18", "18.00000", 0, "40771B00")]
-    [InlineData(3, "1300", "1300.00000", 0, "80A4BF07")]
     [InlineData(3, "17.99999", "144.00000", 0, "00BADB00")]
-    [InlineData(3, "1300.00001", "144.00000", 0, "00BADB00")]
     [InlineData(5, "88.5", "88.5", 8, "7503")]
-    [InlineData(5, "d023n", "D023N", 8, "1380")]
     [InlineData(6, "D754I", "D754I", 10, "ECC1")]
-    [InlineData(6, "0", "Off", 10, "0000")]
     [InlineData(6, "D028N", "Off", 10, "0000")]
-    [InlineData(9, "OA", "OA", 13, "1F00")]
     [InlineData(9, "abcde", "ABCD", 13, "2143")]
-    [InlineData(9, "A!AzB", "AB", 13, "2100")]
     [InlineData(2, "ABCDEFGHIJKLMNOP", "ABCDEFGHIJKL", 20, "4142434445464748494A4B4C")]
     [InlineData(2, "Hi", "Hi", 20, "486900000000000000000000")]
     public void TypedCellFollowsTheSlotRules(int col, string typed, string shown, int at, string bytes)

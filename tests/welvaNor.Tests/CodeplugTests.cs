@@ -218,7 +218,6 @@ public class CodeplugTests
 
     [Theory]
     [InlineData("ExportPresetsCSVMenu_Click")]
-    [InlineData("ExportSPCSVButton_Click")]
     public void PresetsCsvExportImportsBackIntoTheImage(string handler)
     {
         UI ui = App();

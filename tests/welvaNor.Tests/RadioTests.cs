@@ -95,8 +95,11 @@ public class RadioTests
     public void ReadPartTakesOnlyItsBlocks(string item, bool preset, bool ignores, bool tuning)
     {
         UI ui = App();
+        Ui(() => { FwChannel c = Get<FwChannel[]>(ui, "channels")[0]; c.RX = c.TX = 145m; });
         byte[] before = (byte[])UI.EEPROM.Clone();
         byte[] memory = RadioImage();
+        // The radio's VHF power table gives 4.0 W at every setting; the program's gives 0.0 W.
+        Enumerable.Repeat((byte)40, 256).ToArray().CopyTo(memory, 0x1E00);
         using RadioStandIn radio = new(memory);
         ChoosePort(ui);
         Ui(() => Get<DataGridView>(ui, "ExcludedScanGrid").Rows.Clear());
@@ -107,6 +110,7 @@ public class RadioTests
         Assert.True(Same(ignores ? memory : before, UI.EEPROM, IgnoresAt, 128), "ignores");
         Assert.True(Same(tuning ? memory : before, UI.EEPROM, TuningAt, 4), "tuning");
         Assert.Equal(item == "PartIgnoresMenu" ? 2 : 0, Excluded(ui).Length);
+        Assert.Equal(tuning ? "4.0" : "0.0", Ui(() => Get<DataGridView>(ui, "ChannelGrid")[8, 0].Value));
     }
 
     [Theory]
