@@ -249,7 +249,8 @@ namespace welvaNor
                         Power = pwm;
                     break;
                 case 8:
-                    if (decimal.TryParse(text, out decimal watts) && watts >= 0)
+                    // The shown watts are rounded; left as shown, they keep the slot's power.
+                    if (decimal.TryParse(text, out decimal watts) && watts >= 0 && text != PowerTable.PwmToWatts(Power, TX))
                         Power = PowerTable.WattsToPwm(watts, TX);
                     break;
                 case 9:

@@ -192,6 +192,8 @@ public partial class UI : Form
         TxWattsMenuTextBox.KeyDown += MenuTextBox_KeyDown;
         NameMenuTextBox.KeyDown += MenuTextBox_KeyDown;
         StepMenuTextBox.KeyDown += MenuTextBox_KeyDown;
+        foreach (ToolStripMenuItem menu in new[] { RxFreqTopMenu, TxFreqTopMenu, TxPowerTopMenu, NameTopMenu })
+            menu.DropDown.PreviewKeyDown += MenuDropDown_PreviewKeyDown;
         RxFreqMenuTextBox.Leave += MenuTextBox_Leave;
         TxFreqMenuTextBox.Leave += MenuTextBox_Leave;
         TxOffsetPlusTextBox.Leave += MenuTextBox_Leave;
@@ -603,14 +605,14 @@ public partial class UI : Form
     {
         // The deleted rows are copied first, so a delete can be undone with Paste Insert.
         CopyMenu_Click(sender, e);
-        foreach (object? o in ChannelGrid.SelectedRows)
+        foreach (object? o in ChannelGrid.SelectedRows.Cast<DataGridViewRow>().OrderByDescending(r => r.Index))
         {
             if (o is DataGridViewRow row)
             {
                 int index = (row.Index + 2) * 32;
                 // Shifts everything after the deleted block down by 32 bytes. Rows are removed one
-                // at a time in SelectedRows order, so each later index refers to the data after
-                // earlier shifts.
+                // at a time from the highest index down, so a shift never moves a row still to be
+                // removed.
                 byte[] data = FwChannel.Data[(index + 32)..];
                 SubArray.Copy(data, 0, FwChannel.Data, index, data.Length);
                 // After each shift the last regular channel (grid row 197) is deactivated, since
@@ -626,9 +628,8 @@ public partial class UI : Form
     {
         if (data is null)
         {
-            // With no data given, this returns a copy of FwChannel.Data from this channel's block
-            // up to, but not including, the final 32 bytes.
-            return FwChannel.Data[((index + 2) * 32) .. ^32];
+            // With no data given, this returns a copy of this channel's block.
+            return FwChannel.Data[((index + 2) * 32) .. ((index + 3) * 32)];
         }
         else
         {

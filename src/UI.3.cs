@@ -213,6 +213,16 @@ public partial class UI : Form
         }
     }
 
+    /// <summary>
+    /// Mono gives a key to the open drop-down before its focused text box, and the drop-down
+    /// takes Enter for itself and closes; the text box's Enter is handled once it has.
+    /// </summary>
+    private void MenuDropDown_PreviewKeyDown(object? sender, PreviewKeyDownEventArgs e)
+    {
+        if (e.KeyCode == Keys.Enter && sender is ToolStripDropDown dropDown && dropDown.Items.OfType<ToolStripTextBox>().FirstOrDefault(t => t.Focused) is ToolStripTextBox box)
+            BeginInvoke(new Action(() => MenuTextBox_KeyDown(box, new KeyEventArgs(e.KeyData))));
+    }
+
     private void BusyLockMenu_Clicked(object sender, EventArgs e)
     {
         bool busyLock = sender == BusyLockOnMenu;
@@ -331,6 +341,9 @@ public partial class UI : Form
 
     private void ChannelMenu_Opening(object sender, System.ComponentModel.CancelEventArgs e)
     {
+        foreach (DataGridViewRow row in keptRows.Where(r => r.DataGridView == ChannelGrid))
+            row.Selected = true;
+        keptRows = [];
         if (ChannelGrid.SelectedRows.Count <= 0)
         {
             e.Cancel = true;
@@ -390,6 +403,12 @@ public partial class UI : Form
         }
     }
 
+    /// <summary>
+    /// The rows that Grid_MouseDown keeps for the menu; Mono's grid selects the right-clicked row
+    /// alone after that handler.
+    /// </summary>
+    DataGridViewRow[] keptRows = [];
+
     private void Grid_MouseDown(object? sender, MouseEventArgs e)
     {
         if (sender is not DataGridView grid)
@@ -405,6 +424,7 @@ public partial class UI : Form
                 if (!grid.Rows[info.RowIndex].Selected)
                     grid.ClearSelection();
                 grid.Rows[info.RowIndex].Selected = true;
+                keptRows = [.. grid.SelectedRows.Cast<DataGridViewRow>()];
             }
         }
     }
@@ -441,9 +461,11 @@ public partial class UI : Form
     private void RefreshChannels()
     {
         // BeginInvoke defers the work until after the current grid event has returned. Moving
-        // focus to Defocusser ends cell editing, so the refresh shows the committed values.
+        // focus to Defocusser ends cell editing, so the refresh shows the committed values. An
+        // edit begun meanwhile (Mono ends a check cell's edit only here) is ended and taken first.
         BeginInvoke(new Action(() =>   // force an update cycle on the Grid
         {
+            ChannelGrid.EndEdit();
             preventRecursion = true;    // prevent things like MenuClick handlers calling into ChannelGrid_CurrentCellDirtyStateChanged
             if (ActiveControl is not null)
                 Defocusser.TabIndex = ActiveControl.TabIndex;

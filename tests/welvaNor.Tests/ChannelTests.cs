@@ -33,6 +33,19 @@ public class ChannelTests
             Call(ui, "ChannelGrid_CurrentCellDirtyStateChanged", g, EventArgs.Empty);
     }
 
+    /// <summary>
+    /// Clicks the middle of a cell with the mouse, as the grid gets the click.
+    /// </summary>
+    static void Click(UI ui, int col, int row, MouseButtons button = MouseButtons.Left) => Ui(() =>
+    {
+        DataGridView g = Grid(ui);
+        Rectangle r = g.GetCellDisplayRectangle(col, row, false);
+        MouseEventArgs e = new(button, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
+        Call(g, "OnMouseDown", e);
+        Call(g, "OnMouseUp", e);
+        Call(g, "OnMouseClick", e);
+    });
+
     static void Select(UI ui, params int[] rows) => Ui(() =>
     {
         Grid(ui).ClearSelection();
@@ -64,6 +77,7 @@ public class ChannelTests
     {
         UI ui = App();
         Edit(ui, 3, 4, "446.5");                 // RX typed into an empty row activates it, simplex
+        Edit(ui, 8, 4, Cell(ui, 8, 4));          // Watts left as shown keep the power
         Edit(ui, 0, 7, true);                    // Active check: plain defaults
         Edit(ui, 4, 7, "145.1");
         Edit(ui, 8, 7, "2");
@@ -74,6 +88,7 @@ public class ChannelTests
         Edit(ui, 14, 7, "EOT", leave: true);
 
         Assert.Equal("104EA902" + "104EA902", Hex(Slot(4), 0, 8));
+        Assert.Equal(255, Slot(4)[12]);
         byte[] s = Slot(7);
         Assert.Equal(14400000u, BitConverter.ToUInt32(s, 0));
         Assert.Equal(14510000u, BitConverter.ToUInt32(s, 4));
@@ -88,14 +103,57 @@ public class ChannelTests
         Assert.Equal("", Cell(ui, 3, 7));
     }
 
+    /// <summary>
+    /// Types into a text box of the shown channel menu and presses Enter, which Mono hands to the
+    /// open drop-down first.
+    /// </summary>
+    static void TypeAndEnter(UI ui, string menu, string box, string text)
+    {
+        ContextMenuStrip channelMenu = Get<ContextMenuStrip>(ui, "ChannelMenu");
+        ToolStripMenuItem m = Get<ToolStripMenuItem>(ui, menu);
+        ToolStripTextBox t = Get<ToolStripTextBox>(ui, box);
+        Ui(() =>
+        {
+            channelMenu.Show(Grid(ui), new Point(5, 5));
+            m.ShowDropDown();
+            t.Focus();
+            t.Text = text;
+        });
+        Call(m.DropDown, "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.Enter));
+        bool closed = Pump(() => !channelMenu.Visible, 2000);
+        Ui(() => channelMenu.Close());
+        // A text box once shown would lay out its menu when finalized at exit, after GDI+ is gone.
+        foreach (ToolStripItem item in m.DropDownItems)
+            GC.SuppressFinalize(item);
+        Assert.True(closed);
+    }
+
+    [Fact]
+    public void TicksClickedOneAfterAnotherAllReachTheImage()
+    {
+        UI ui = App();
+        foreach (int r in new[] { 0, 2, 3 })
+            Click(ui, 0, r);
+        foreach (int r in new[] { 0, 2, 3 })
+            Click(ui, 12, r);
+        Click(ui, 13, 2);
+        Click(ui, 2, 10);
+
+        Assert.True(Pump(() => Grid(ui).CurrentCell.RowIndex == 10));
+        Assert.Equal(new[] { 1 << 3, 1 << 3 | 1 << 4, 1 << 3 }, new[] { 0, 2, 3 }.Select(r => Slot(r)[15] & 0x18));
+        Assert.Equal(new[] { true, false, true, true }, new[] { 0, 1, 2, 3 }.Select(r => Ch(ui, r).Active));
+    }
+
     [Fact]
     public void ChannelMenuSetsEverySelectedChannel()
     {
         UI ui = App();
         Select(ui, 2, 3, 4);
+        Click(ui, 1, 3, MouseButtons.Right);
+        Call(Get<ContextMenuStrip>(ui, "ChannelMenu"), "OnOpening", new System.ComponentModel.CancelEventArgs());
         Menu(ui, "ActivateChannelMenu_Click", "ActivateChannelMenu");
         Ui(() => Get<ToolStripTextBox>(ui, "StepMenuTextBox").Text = "25");
-        TextBox(ui, "RxFreqMenuTextBox", "145.5");
+        TypeAndEnter(ui, "RxFreqTopMenu", "RxFreqMenuTextBox", "145.5");
         TextBox(ui, "TxOffsetMinusTextBox", "0.6");
         TextBox(ui, "TxPowerMenuTextBox", "99");
         Ui(() => Get<ToolStripMenuItem>(ui, "AddNumberMenu").Checked = true);
@@ -150,6 +208,11 @@ public class ChannelTests
         Assert.Equal(new[] { 145.97m, 145.98m, 145.99m, 146m }, Rx(0, 1, 2, 3));
         Menu(ui, "SortMenu_Click", "SortDecMenu");
         Assert.Equal(new[] { 146m, 145.99m, 145.98m, 145.97m }, Rx(0, 1, 2, 3));
+        Select(ui, 195, 196, 197);
+        Menu(ui, "ActivateChannelMenu_Click", "ActivateChannelMenu");
+        TextBox(ui, "RxFreqMenuTextBox", "146");
+        Menu(ui, "SortMenu_Click", "SortAscMenu");
+        Assert.Equal(new[] { 145.98m, 145.99m, 146m }, Rx(195, 196, 197));
 
         Select(ui, 1);
         Menu(ui, "ActivateChannelMenu_Click", "DeactivateChannelMenu");
@@ -176,6 +239,9 @@ public class ChannelTests
         Menu(ui, "PasteInsertMenu_Click", "PasteInsertMenu");
         Assert.Equal(new[] { kept[0], kept[1], kept[0], kept[1], kept[2], 0 }, Rx(0, 1, 2, 3, 4, 5));
         Assert.Equal(new[] { kept[0], kept[1] }, Rx(12, 13));
+        Select(ui, 3, 2);
+        Menu(ui, "DeleteMenu_Click", "DeleteMenu");
+        Assert.Equal(new[] { kept[0], kept[1], kept[2], 0 }, Rx(0, 1, 2, 3));
 
         Menu(ui, "ClearConfirmMenu_Click", "ClearConfirmMenu");
         Assert.All((byte[])FwChannel.Data, b => Assert.Equal(0xFF, b));
