@@ -605,20 +605,17 @@ public partial class UI : Form
     {
         // The deleted rows are copied first, so a delete can be undone with Paste Insert.
         CopyMenu_Click(sender, e);
-        foreach (object? o in ChannelGrid.SelectedRows.Cast<DataGridViewRow>().OrderByDescending(r => r.Index))
+        foreach (DataGridViewRow row in ChannelGrid.SelectedRows.Cast<DataGridViewRow>().OrderByDescending(r => r.Index))
         {
-            if (o is DataGridViewRow row)
-            {
-                int index = (row.Index + 2) * 32;
-                // Shifts everything after the deleted block down by 32 bytes. Rows are removed one
-                // at a time from the highest index down, so a shift never moves a row still to be
-                // removed.
-                byte[] data = FwChannel.Data[(index + 32)..];
-                SubArray.Copy(data, 0, FwChannel.Data, index, data.Length);
-                // After each shift the last regular channel (grid row 197) is deactivated, since
-                // its block now holds data moved up from the slot behind it.
-                channels[197].Deactivate();
-            }
+            int index = (row.Index + 2) * 32;
+            // Shifts everything after the deleted block down by 32 bytes. Rows are removed one
+            // at a time from the highest index down, so a shift never moves a row still to be
+            // removed.
+            byte[] data = FwChannel.Data[(index + 32)..];
+            SubArray.Copy(data, 0, FwChannel.Data, index, data.Length);
+            // After each shift the last regular channel (grid row 197) is deactivated, since
+            // its block now holds data moved up from the slot behind it.
+            channels[197].Deactivate();
         }
         ApplyChannels();
         ChannelGrid.ClearSelection();
