@@ -130,6 +130,9 @@ public partial class UI : Form
 
         ChannelGrid.CurrentCellDirtyStateChanged += ChannelGrid_CurrentCellDirtyStateChanged;
         ChannelGrid.CellEndEdit += ChannelGrid_CellEndEdit;
+        // Mono ticks a check cell at its content click and raises no dirty-state event; ending the
+        // edit there takes the tick at once (on .NET it validates the same value again).
+        ChannelGrid.CellContentClick += (s, e) => { if (ChannelGrid.CurrentCell is DataGridViewCheckBoxCell) ChannelGrid.EndEdit(); };
         foreach (object o in Enum.GetValues(typeof(GroupLetter)))
         {
             GroupAddMenu.DropDownItems.Add(o.ToString()!);
@@ -164,6 +167,9 @@ public partial class UI : Form
         DTMFGrid.MouseDown += Grid_MouseDown;
 
         ChannelMenu.Opening += ChannelMenu_Opening;
+        // Mono leaves the keyboard with the closed menu's text box; it goes back to the control
+        // that had it, as on .NET.
+        ChannelMenu.Closed += (s, e) => ActiveControl?.Focus();
 
         BP_ClearMenu.Click += BP_ClearMenu_Click;
         BP_DeleteMenu.Click += BP_DeleteMenu_Click;

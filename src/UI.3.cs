@@ -462,7 +462,7 @@ public partial class UI : Form
     {
         // BeginInvoke defers the work until after the current grid event has returned. Moving
         // focus to Defocusser ends cell editing, so the refresh shows the committed values. An
-        // edit begun meanwhile (Mono ends a check cell's edit only here) is ended and taken first.
+        // edit begun meanwhile is ended and taken first, while its CellEndEdit is still handled.
         BeginInvoke(new Action(() =>   // force an update cycle on the Grid
         {
             ChannelGrid.EndEdit();

@@ -34,17 +34,18 @@ public class ChannelTests
     }
 
     /// <summary>
-    /// Clicks the middle of a cell with the mouse, as the grid gets the click.
+    /// Clicks the middle of a cell with the mouse, as the grid gets the click: the UI thread works
+    /// off what is queued between the press and the release.
     /// </summary>
-    static void Click(UI ui, int col, int row, MouseButtons button = MouseButtons.Left) => Ui(() =>
+    static void Click(UI ui, int col, int row, MouseButtons button = MouseButtons.Left)
     {
         DataGridView g = Grid(ui);
-        Rectangle r = g.GetCellDisplayRectangle(col, row, false);
+        Rectangle r = Ui(() => g.GetCellDisplayRectangle(col, row, false));
         MouseEventArgs e = new(button, 1, r.X + r.Width / 2, r.Y + r.Height / 2, 0);
         Call(g, "OnMouseDown", e);
         Call(g, "OnMouseUp", e);
         Call(g, "OnMouseClick", e);
-    });
+    }
 
     static void Select(UI ui, params int[] rows) => Ui(() =>
     {
@@ -114,6 +115,7 @@ public class ChannelTests
         ToolStripTextBox t = Get<ToolStripTextBox>(ui, box);
         Ui(() =>
         {
+            Grid(ui).Focus();
             channelMenu.Show(Grid(ui), new Point(5, 5));
             m.ShowDropDown();
             t.Focus();
@@ -121,11 +123,13 @@ public class ChannelTests
         });
         Call(m.DropDown, "OnPreviewKeyDown", new PreviewKeyDownEventArgs(Keys.Enter));
         bool closed = Pump(() => !channelMenu.Visible, 2000);
+        bool keysBack = Ui(() => Grid(ui).Focused && !t.Focused);
         Ui(() => channelMenu.Close());
         // A text box once shown would lay out its menu when finalized at exit, after GDI+ is gone.
         foreach (ToolStripItem item in m.DropDownItems)
             GC.SuppressFinalize(item);
         Assert.True(closed);
+        Assert.True(keysBack);
     }
 
     [Fact]
@@ -137,9 +141,7 @@ public class ChannelTests
         foreach (int r in new[] { 0, 2, 3 })
             Click(ui, 12, r);
         Click(ui, 13, 2);
-        Click(ui, 2, 10);
 
-        Assert.True(Pump(() => Grid(ui).CurrentCell.RowIndex == 10));
         Assert.Equal(new[] { 1 << 3, 1 << 3 | 1 << 4, 1 << 3 }, new[] { 0, 2, 3 }.Select(r => Slot(r)[15] & 0x18));
         Assert.Equal(new[] { true, false, true, true }, new[] { 0, 1, 2, 3 }.Select(r => Ch(ui, r).Active));
     }
