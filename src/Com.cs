@@ -27,6 +27,8 @@ namespace welvaNor
         {
             Deb.Outs("Closing any existing serial connection");
             Shutdown();
+            // The old timer ends within 10 ms of Shutdown; waiting keeps it out of this session.
+            timeoutTask?.Wait();
             if (Bt == null)
             {
                 Deb.Outs("Using Serial Port Mode");
@@ -158,7 +160,8 @@ namespace welvaNor
                 {
                     Deb.Outs("!!Serial Timeout!!");
                     // A -1 is queued as a marker. The counter is reset, so another -1 comes after
-                    // each further TimeOut ms of silence, and a stale -1 can reach the next read.
+                    // each further TimeOut ms of silence; those of an idle link are dropped before
+                    // the next command (DropIdleTimeouts).
                     readQueue.Enqueue(-1);
                     TimeOutCounter = 0;
                     lock (readQueue)
@@ -225,6 +228,7 @@ namespace welvaNor
         public static void Close()
         {
             Deb.Outs("Re-enabling Radio");
+            DropIdleTimeouts();
             if (WriteData(new byte[] { 0x46 }, 0, 1) && ReadByte() == 0x46)
             {
                 Deb.Outs("Received ACK for re-enable command");
@@ -272,6 +276,7 @@ namespace welvaNor
         public static bool Send(int blockNum, byte[] data, int offset = 0)
         {
             Deb.Outs($"Sending writeBlock {blockNum}");
+            DropIdleTimeouts();
             byte[] tx = new byte[35];
             tx[0] = 0x31;
             tx[1] = (byte)blockNum;
@@ -303,6 +308,7 @@ namespace welvaNor
             int end = start + 32;
             offset = offset * 32;
             byte cs = 0;
+            DropIdleTimeouts();
             if (WriteData(tx, 0, 2) == false)
             {
                 Deb.Outs("Get Block Failed: Write Error");
@@ -323,7 +329,7 @@ namespace welvaNor
             for (int x = start; x < end; x++)
             {
                 res = ReadByte();
-                if (res == -1)
+                if (res < 0)
                 {
                     Deb.Outs("Get Block Failed: EOS");
                     return false;
@@ -332,7 +338,7 @@ namespace welvaNor
                 data[x + offset] = (byte)res;
             }
             nextCS = ReadByte();
-            if (nextCS == -1)
+            if (nextCS < 0)
             {
                 Deb.Outs("Get Block Failed: CS EOS");
                 return false;
@@ -344,6 +350,18 @@ namespace welvaNor
             }
             Deb.Outs("Get Block Failed: BAD CS");
             return false;
+        }
+
+        /// <summary>
+        /// Drops the -1 markers that the timer queued while the link was idle before a command,
+        /// so that they don't fail its reply.
+        /// </summary>
+        static void DropIdleTimeouts()
+        {
+            while (readQueue.TryPeek(out int b) && b == -1)
+            {
+                readQueue.TryDequeue(out _);
+            }
         }
 
         public static void Reboot()

@@ -36,12 +36,15 @@ namespace welvaNor
                 try
                 {
                     // A path starting with '/' is opened as a device file after stty sets it to
-                    // 38400 8N1. The baud argument is not used on this path.
+                    // raw 38400 8N1 with the read timeout. The baud argument is not used on this
+                    // path.
                     if (portString.StartsWith('/'))
                     {
-                        if (RunStty(portString, 38400))
+                        if (RunStty(portString, 38400, timeOut))
                         {
-                            linport = new FileStream(portString, FileMode.Open, FileAccess.ReadWrite, FileShare.None);
+                            // Without a buffer: Mono's one buffer for both ways would send bytes
+                            // read from the device back out with the next write.
+                            linport = new FileStream(portString, FileMode.Open, FileAccess.ReadWrite, FileShare.None, 1);
                             linux = true;
                             isOpen = true;
                             Console.WriteLine($"Port {portString} Opened");
@@ -80,9 +83,10 @@ namespace welvaNor
                                         // The watchdog adds 10 ms per tick, and every successful
                                         // read or write resets WineTime. With BtTimeout 500, about
                                         // 50 ticks without traffic close and reopen the port,
-                                        // which interrupts a blocked ReadByte. If Close or Open
-                                        // throws, the watchdog stops for good.
-                                        if (WineTime >= BtTimeout && !closed)
+                                        // which interrupts a blocked ReadByte. A zero BtTimeout
+                                        // never fires, as the read then blocks forever. If Close
+                                        // or Open throws, the watchdog stops for good.
+                                        if (BtTimeout > 0 && WineTime >= BtTimeout && !closed)
                                         {
                                             if (WineTime >= BtTimeout)
                                             {
@@ -181,6 +185,7 @@ namespace welvaNor
                 }
             }
             ComActive = false;
+            comQueue.Clear();
         }
 
         /// <summary>
@@ -557,12 +562,15 @@ namespace welvaNor
             return true;
         }
 
-        public static bool RunStty(string serialPort, int baud)
+        public static bool RunStty(string serialPort, int baud, int timeOut = 0)
         {
             Console.WriteLine($"Configuring {serialPort}");
-            // Sets raw 8 data bits, one stop bit and no parity. Any text on stderr counts as
-            // failure, even when stty exits normally.
-            string arguments = $"{serialPort} {baud} cs8 -cstopb -parenb";
+            // Sets raw mode without echo, 8 data bits, one stop bit and no parity. A read returns
+            // nothing after timeOut ms (in tenths of a second) without data, and waits for a byte
+            // when timeOut is zero or less. Any text on stderr counts as failure, even when stty
+            // exits normally.
+            string time = timeOut > 0 ? $"min 0 time {((timeOut + 99) / 100).Clamp(1, 255)}" : "min 1 time 0";
+            string arguments = $"{serialPort} {baud} raw -echo {time} cs8 -cstopb -parenb";
             bool success = true;
 
             try

@@ -124,7 +124,9 @@ namespace welvaNor
 			}
 			catch
 			{
-				;
+				// No menu is taken, so Remap leaves the binary's table alone.
+				startAddr = 0;
+				Error = "Menu Extract Error";
 			}
 		}
 
@@ -211,7 +213,8 @@ namespace welvaNor
 							else
 							{
 								// A selected row already at the top or bottom ends the whole shift
-								// here, and Remap is not run.
+								// here; Remap keeps the passes already made.
+								Remap();
 								return;
 							}
 						}

@@ -461,6 +461,7 @@ public static class Remote
         // Drawing runs on the UI thread because buffer is also read by Timer_Tick there.
         view.Invoke(() =>
         {
+            skipRefresh = dirty = true;
             Color fg = Util.FromC1C2(col1, col2);
             Color bg = Util.FromC1C2(bgcol1, bgcol2);
 
@@ -529,8 +530,10 @@ public static class Remote
 
         try
         {
-            // Waiting for the old reader task ensures only one loop ever reads the port.
-            tick?.Wait();
+            // Waiting for the old reader task ensures only one loop ever reads the port. Messages
+            // are handled meanwhile, as the old loop may be waiting in view.Invoke.
+            while (tick?.Wait(10) == false)
+                Application.DoEvents();
         }
         catch
         {
@@ -646,6 +649,7 @@ public static class Remote
         if (!Com.Open(comport, 38400, 500))
         {
             SetStatus("Cannot start remote");
+            abort = true;
             return;
         }
 
@@ -781,9 +785,9 @@ public static class Remote
                     BgCol1 = Com.ReadByte();
                     BgCol2 = Com.ReadByte();
 
-                    // Unknown symbol numbers are ignored after their bytes are consumed, so the
-                    // stream stays in sync.
-                    if (N >= customSymbols.Count)
+                    // Unknown symbol numbers, and a timeout (-1), are ignored after their bytes
+                    // are consumed, so the stream stays in sync.
+                    if (N < 0 || N >= customSymbols.Count)
                         continue;
 
                     RenderCharacter(customSymbols[N], X, Y, Col1, Col2, BgCol1, BgCol2);

@@ -24,7 +24,8 @@ namespace welvaNor
         static readonly List<TrackBar> vhfTBs = new List<TrackBar>(), uhfTBs = new List<TrackBar>();
         static bool supressChangeEvent = false;
         /// <summary>
-        /// Rows with an unknown type are ignored, and values that fail to parse become 0. The
+        /// Rows with an unknown type are ignored, and values that fail to parse become 0. Cap and
+        /// crystal values are clamped to their controls' ranges, like the slider values. The
         /// sliders are assigned while change events are still active, so each slider handler writes
         /// its table and recalculates on its own.
         /// </summary>
@@ -36,11 +37,11 @@ namespace welvaNor
                 var avalue = row.Get("value", string.Empty);
                 decimal value = decimal.TryParse(avalue, out decimal result) ? result : 0;
                 if (type == "VhfCap")
-                    vhfCap.Value = value;
+                    vhfCap.SafeSet(value);
                 else if (type == "UhfCap")
-                    uhfCap.Value = value;
+                    uhfCap.SafeSet(value);
                 else if (type == "Xtal671")
-                    xtal671.Value = value;
+                    xtal671.SafeSet(value);
                 else if (type == "VhfTable" || type == "UhfTable")
                 {
                     var tbs = type == "VhfTable" ? vhfTBs : uhfTBs;

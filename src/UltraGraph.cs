@@ -240,7 +240,7 @@ namespace welvaNor
                  double bmpos = 80;
                  for(double freq = StartFreq; freq <= EndFreq*1.5; freq += freq_step)
                  {
-                     double disp = (int)(freq / (Step / 10000)) * (Step / 10000);
+                     double disp = (int)(freq / (Step / 1000)) * (Step / 1000);
                      graph.DrawString(disp.ToString("0.00000").PadLeft(10), font, Brushes.LimeGreen, (float)bmpos - (float)(stringsize.Width / 2), 570);
                      graph.DrawLine(Pens.Yellow, (float)bmpos, 570, (float)bmpos, 560);
                      bmpos += 150;

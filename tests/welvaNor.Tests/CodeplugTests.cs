@@ -278,6 +278,12 @@ public class CodeplugTests
         WithFile(ui, "ImportButton_Click", file);
         Assert.Equal("Tuning2 CSV imported.", Status(ui));
         Assert.Equal(new byte[] { 250, 4, 33 }, new[] { UI.EEPROM[0x1DE0 + 31], UI.EEPROM[0x1DE0 + 27], UI.EEPROM[0x1E00 + 30] });
+
+        // Caps out of range or empty are clamped, as the sliders are.
+        File.WriteAllText(file, "TuningEntry,Type,Value\r\n1,VhfCap,300\r\n2,UhfCap,\r\n");
+        WithFile(ui, "ImportButton_Click", file);
+        Assert.Equal("Tuning2 CSV imported.", Status(ui));
+        Assert.Equal(new byte[] { 255, 1 }, new[] { UI.EEPROM[0x1DE0 + 31], UI.EEPROM[0x1DE0 + 29] });
     }
     static string[] Channel(UI ui, int row) => Ui(() => new[] { 2, 3, 4, 5, 6, 7, 9, 10, 11 }.Select(c => $"{Get<DataGridView>(ui, "ChannelGrid")[c, row].Value}").ToArray());
 

@@ -62,6 +62,9 @@ public class RadioTests
         using RadioStandIn radio = new(memory);
         ChoosePort(ui);
         Call(ui, "ReadWriteButton_Click", Get<Button>(ui, "ReadButton"), EventArgs.Empty);
+        // The window is busy for longer than the link's timeout, and the read waits for it
+        // between two blocks.
+        Ui(() => Thread.Sleep(1500));
 
         AssertEnds(ui, "Radio Read Complete");
         Assert.Equal(memory, UI.EEPROM);

@@ -60,6 +60,58 @@ public class RemoteTests
         Assert.True(Ui(() => Get<Button>(ui, "LoadButton").Enabled));
     }
 
+    /// <summary>
+    /// Bytes as the radio sends them after what it has sent so far; -1 is a read that timed out.
+    /// </summary>
+    static void FromRadio(params int[] bytes)
+    {
+        var queue = Get<System.Collections.Concurrent.ConcurrentQueue<int>>(typeof(Com), "readQueue");
+        foreach (int b in bytes)
+        {
+            queue.Enqueue(b);
+        }
+    }
+
+    /// <summary>
+    /// Presses and releases the key and waits until the display shows the radio's answer.
+    /// </summary>
+    static void AssertKeyRedraws(UI ui, Image display, string key)
+    {
+        string before = Png(display);
+        Click(ui, key, "RemoteKey_Down");
+        Click(ui, key, "RemoteKey_Up");
+        Assert.True(Pump(() => Png(display) != before));
+    }
+
+    [Fact]
+    public void RemoteDrawsALoneSymbolAndOutlivesATimeoutAndARestart()
+    {
+        UI ui = App();
+        using RadioStandIn radio = new();
+        StartRemote(ui);
+        Image display = Ui(() => Get<PictureBox>(ui, "RemoteView").BackgroundImage);
+        string before = Png(display);
+        FromRadio(102, 1, 10, 110, 0xF8, 0x00, 0, 0);
+        Assert.True(Pump(() => Png(display) != before), "symbol");
+
+        // The radio falls silent after a symbol's first byte.
+        FromRadio(102, -1, -1, -1, -1, -1, -1, -1);
+        AssertKeyRedraws(ui, display, "FiveKey");
+
+        // The port is chosen again while the remote waits for the window to draw.
+        using ManualResetEventSlim restarted = new();
+        ui.BeginInvoke(new Action(() =>
+        {
+            FromRadio(101, 0, 0, 10, 10, 0xF8, 0x00);
+            Thread.Sleep(300);
+            Call(ui, "Ports_SelectedIndexChanged", Get<ComboBox>(ui, "Ports"), EventArgs.Empty);
+            restarted.Set();
+        }));
+        Assert.True(restarted.Wait(5000), "restart");
+        Assert.NotNull(radio.WaitFor(l => l == "Remote mode ended"));
+        AssertKeyRedraws(ui, display, "FourKey");
+    }
+
     [Fact]
     public void KeyboardPressesTheKeypadOnlyOnTheRemoteTab()
     {

@@ -26,16 +26,12 @@ namespace NorteTor.OpenRDS.Framework.Commands
             bool flagTa = (groupBSpecial >> 3 & 0b01) == 1;
             bool flagMs = (groupBSpecial >> 4 & 0b01) == 1;
             //Decode character
-            char codeA = (char)(groupD & 0b11111111);
-            // Low byte is letterA and high byte letterB; 0x4241 gives letterA 0x41 and letterB
+            char codeA = (char)(groupD >> 8 & 0b11111111);
+            // High byte is letterA and low byte letterB; 0x4142 gives letterA 0x41 and letterB
             // 0x42.
-            char codeB = (char)(groupD >> 8 & 0b11111111);
-            int index = 0;
-            // TA and MS pick the two-character slot: neither gives 0, MS only 2, TA only 4, both
-            // 6.
-            if (!flagTa && flagMs) index = 2;
-            if (flagTa && !flagMs) index = 4;
-            if (flagTa && flagMs) index = 6;
+            char codeB = (char)(groupD & 0b11111111);
+            // The segment address in bits 0-1 picks the two-character slot: 0, 2, 4 or 6.
+            int index = (groupBSpecial & 0b11) * 2;
             this.stationNameIndex = index;
             this.letterA = codeA;
             this.letterB = codeB;
