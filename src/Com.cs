@@ -27,8 +27,11 @@ namespace welvaNor
         {
             Deb.Outs("Closing any existing serial connection");
             Shutdown();
-            // The old timer ends within 10 ms of Shutdown; waiting keeps it out of this session.
+            // The old timer ends within 10 ms of Shutdown, the old pump at its next read timeout;
+            // waiting keeps them out of this session. Under Mono a closed port does not end a
+            // pending read, which would go on reading the port opened again here.
             timeoutTask?.Wait();
+            pumpTask?.Wait();
             if (Bt == null)
             {
                 Deb.Outs("Using Serial Port Mode");
@@ -37,9 +40,10 @@ namespace welvaNor
                     Deb.Outs("Creating Port");
                     port = new SerialPort(portName, baud, Parity.None, 8, StopBits.One);
                     Deb.Outs("Opening Port");
-                    // This large ReadTimeout keeps the pump from seeing frequent
-                    // TimeoutExceptions. Read timeouts are reported by TimoutTimer instead.
-                    port.ReadTimeout = 100000;
+                    // This ReadTimeout keeps the pump from seeing frequent TimeoutExceptions, and
+                    // lets it end within a second of Shutdown. Read timeouts are reported by
+                    // TimoutTimer instead.
+                    port.ReadTimeout = 1000;
                     Deb.Outs("Port Defaults Applied.");
                     port.Open();
                     InUse = true;
